@@ -170,9 +170,9 @@ namespace Agilent.API.N6030A.IviConfigStore
 			if( configStore != null )
 			{
 				System.Console.WriteLine("Action Log:");
-				foreach(string tmp_string in configStore.ActionLog)
+				foreach(string action in configStore.ActionLog)
 				{
-					System.Console.WriteLine(tmp_string);
+					System.Console.WriteLine(action);
 				}
 			}
 			return rc;
